@@ -89,8 +89,8 @@ namespace XiMusicConverter
             }
 
             // This releases the runtime callable wrapper for the whole graph, and with it every
-            // interface cast from it.
-            Marshal.ReleaseComObject(this);
+            // interface cast from it, when the graph is a COM object.
+            if (Marshal.IsComObject(this)) Marshal.ReleaseComObject(this);
         }
 
         //---------------------

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using DirectShowLib;
-using DirectShowLib.DES;
-using DirectShowLib.SBE;
 
 namespace XiMusicConverter
 {

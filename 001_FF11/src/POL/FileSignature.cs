@@ -58,6 +58,7 @@ public class FileSignature
 				}
 				total += buf.Length;
 			}
+			md5.Initialize();
 			stream.Seek(0, SeekOrigin.Begin);
 			return md5.ComputeHash(stream);
 		}

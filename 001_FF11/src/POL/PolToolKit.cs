@@ -25,9 +25,9 @@ public class PolToolKit{
 	public PolToolKit(ProductID id)
 	{
 		m_id = id;
-		m_dir = InstallFolder;
 		m_product_region = DefaultRegion;
 		m_region = m_product_region;
+		m_dir = InstallFolder;
 	}
 
 	public RegionID ProductRegion{

@@ -8,5 +8,6 @@ namespace POL
 		Japan,
 		NorthAmerica,
 		Europe,
+		Unknown,
 	}
 }
