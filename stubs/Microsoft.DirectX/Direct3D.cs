@@ -25,7 +25,7 @@ namespace Microsoft.DirectX
 
 namespace Microsoft.DirectX.Direct3D
 {
-	public enum Format { Unknown = 0, R8G8B8 = 20, A8R8G8B8 = 21, A1R5G5B5 = 25 }
+	public enum Format { R8G8B8 = 20, A8R8G8B8 = 21, A1R5G5B5 = 25 }
 	public enum Usage { None = 0 }
 	public enum Pool { Default = 0 }
 	public enum LockFlags { None = 0 }
