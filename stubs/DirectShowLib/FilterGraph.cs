@@ -103,27 +103,29 @@ namespace DirectShowLib
 
         int IMediaControl.Pause()
         {
-            lock (m_lock)
-            {
-                m_position = Position;
-                m_clock.Reset();
-                m_state = FilterState.Paused;
-                m_timer.Change(Timeout.Infinite, Timeout.Infinite);
-            }
+            Hold(FilterState.Paused);
             Notify(EventCode.Paused);
             return S_OK;
         }
 
         int IMediaControl.StopWhenReady()
         {
+            Hold(FilterState.Stopped);
+            return S_OK;
+        }
+
+        /// <summary>
+        /// Leaves the running state, keeping the position reached.
+        /// </summary>
+        private void Hold(FilterState state)
+        {
             lock (m_lock)
             {
                 m_position = Position;
                 m_clock.Reset();
-                m_state = FilterState.Stopped;
+                m_state = state;
                 m_timer.Change(Timeout.Infinite, Timeout.Infinite);
             }
-            return S_OK;
         }
 
         int IMediaControl.GetState(int msTimeout, out FilterState state)

@@ -100,23 +100,18 @@ namespace DirectShowLib
         }
     }
 
+    /// <summary>
+    /// A pin; the graph streams from its source filter to its file writer whatever is connected.
+    /// </summary>
     internal class Pin : IPin
     {
-        public readonly IBaseFilter Filter;
-        public readonly PinDirection Direction;
-
-        public Pin(IBaseFilter filter, PinDirection direction)
-        {
-            Filter = filter;
-            Direction = direction;
-        }
     }
 
     public static class DsFindPin
     {
         public static IPin ByDirection(IBaseFilter filter, PinDirection direction, int index)
         {
-            return new Pin(filter, direction);
+            return new Pin();
         }
     }
 
