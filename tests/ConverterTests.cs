@@ -171,7 +171,7 @@ public class ConverterTests : IDisposable
 	}
 
 	[Fact]
-	public void SeekJumpsToThePosition()
+	public void SeekJumpsToThePositionAndVolumeIsKept()
 	{
 		MusicPlayer player = new MusicPlayer(m_twoSeconds);
 		player.Play();
@@ -179,6 +179,8 @@ public class ConverterTests : IDisposable
 
 		Assert.InRange(player.CurrentTime, 1.5, 1.9);
 		Assert.Equal(2.0, player.DurationTime);
+		player.Volume = -50.0;
+		Assert.Equal(-50.0, player.Volume);
 		player.Stop();
 		player.Dispose();
 	}

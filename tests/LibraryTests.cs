@@ -225,6 +225,9 @@ public class LibraryTests
 				Assert.Equal(ids[i], row["basic_id"]);
 				Assert.Equal(names[i], ((string)row["name_main"]).TrimEnd('\0'));
 			}
+			// Other regions load no item data: the lookup finds nothing.
+			Assert.Null(Initialize(kit, RegionID.NorthAmerica, out output));
+			Assert.Null(kit.ItemsData[2]);
 		}
 	}
 
@@ -297,5 +300,12 @@ public class LibraryTests
 	{
 		Assert.Equal("TTIGTt7nXt", Encoding.ASCII.GetString(Transform(new ToPolBase64Transform(), new byte[] { 0, 1, 2, 3, 4, 5, 0xFF })));
 		Assert.Equal(Encoding.ASCII.GetBytes("POL"), Transform(new FromPolBase64Transform(), Encoding.ASCII.GetBytes("eI6o")));
+		// A last group of 0 to 3 bytes gives no padding, and decodes back to those bytes alone.
+		Assert.Equal("eI6o", Encoding.ASCII.GetString(Transform(new ToPolBase64Transform(), Encoding.ASCII.GetBytes("POL"))));
+		foreach (string text in new[] { "", "P", "PO", "POL!" })
+		{
+			byte[] data = Encoding.ASCII.GetBytes(text);
+			Assert.Equal(data, Transform(new FromPolBase64Transform(), Transform(new ToPolBase64Transform(), data)));
+		}
 	}
 }

@@ -82,9 +82,8 @@ namespace XiMusicConverter
             }
             set
             {
-                // The setter also multiplies by 0.01 and does not undo the getter's scaling:
-                // writing -100.0 sends -1, not -10000.
-                int hr = this.m_basicAduio.put_Volume((int)(value * 0.01));
+                // The setter undoes the getter's scaling: writing -100.0 sends -10000.
+                int hr = this.m_basicAduio.put_Volume((int)(value * 100));
                 DsError.ThrowExceptionForHR(hr);
             }
         }

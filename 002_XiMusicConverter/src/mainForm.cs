@@ -499,11 +499,12 @@ namespace XiMusicConverter
         {
             if (m_encoder != null)
             {
-                // The partial output is deleted after Stop but before EncodeStop disposes the
-                // encoder, since the path is read from it.
+                // The path is read before EncodeStop disposes the encoder, and the partial output
+                // is deleted once the graph has let go of it.
+                string outputFilename = m_encoder.OutputFilename;
                 m_encoder.Stop();
-                File.Delete(m_encoder.OutputFilename);
                 EncodeStop();
+                File.Delete(outputFilename);
             }
             encodeStatusLabel.Text = "エンコード中断";
         }

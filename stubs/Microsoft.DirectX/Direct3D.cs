@@ -27,7 +27,7 @@ namespace Microsoft.DirectX.Direct3D
 {
 	public enum Format { R8G8B8 = 20, A8R8G8B8 = 21, A1R5G5B5 = 25 }
 	public enum Usage { None = 0 }
-	public enum Pool { Default = 0 }
+	public enum Pool { Managed = 1 }
 	public enum LockFlags { None = 0 }
 
 	public class Device

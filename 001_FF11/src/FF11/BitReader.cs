@@ -53,9 +53,9 @@ internal abstract class BitWriter : IDisposable
 	/// </summary>
 	public virtual void Dispose(){
 		Stream stream = m_stream;
-		m_stream = null;
 		if(stream != null){
 			Flush();
+			m_stream = null;
 			stream.Dispose();
 		}
 	}
@@ -68,14 +68,16 @@ internal class BitReaderLE : BitReader
 	public BitReaderLE(Stream input) : base(input) { }
 	
 	/// <summary>
-	/// Reads one whole byte on every call, whatever read_length is, and appends it above the bits
-	/// already buffered. Bits come out from the low end.
+	/// Reads one whole byte only when fewer than read_length bits are buffered, and appends it above
+	/// the bits already buffered. Bits come out from the low end.
 	/// </summary>
 	private uint InternalReadBits(int read_length){
-		int input = BaseStream.ReadByte();
-		if(input == -1){ throw new EndOfStreamException(); }
-		m_buffer_data |= (input << m_buffer_length);
-		m_buffer_length += 8;
+		if(m_buffer_length < read_length){
+			int input = BaseStream.ReadByte();
+			if(input == -1){ throw new EndOfStreamException(); }
+			m_buffer_data |= (input << m_buffer_length);
+			m_buffer_length += 8;
+		}
 		int mask = (1 << read_length) - 1;
 		int output = m_buffer_data & mask;
 		m_buffer_data >>= read_length;
@@ -92,9 +94,9 @@ internal class BitReaderLE : BitReader
 			throw new ArgumentOutOfRangeException("read_length < 0 || read_length >= 31");
 		}
 		uint temp = 0;
-		for(; read_length > 0; read_length -= 8){
+		for(int shift = 0; read_length > 0; read_length -= 8, shift += 8){
 			int t = Math.Min(read_length, 8);
-			temp |= InternalReadBits(t) << 8;
+			temp |= InternalReadBits(t) << shift;
 		}
 		return temp;
 	}
@@ -107,14 +109,16 @@ internal class BitReaderBE : BitReader
 	public BitReaderBE(Stream input) : base(input) {}
 
 	/// <summary>
-	/// Reads one byte per call and shifts it in at the low end. The top read_length bits of the
-	/// buffer are returned, and only the bits below them are kept.
+	/// Reads one byte only when fewer than read_length bits are buffered, and shifts it in at the low
+	/// end. The top read_length bits of the buffer are returned, and only the bits below them are kept.
 	/// </summary>
 	private uint InternalReadBits(int read_length){
-		int input = BaseStream.ReadByte();
-		if(input == -1){ throw new EndOfStreamException(); }
-		m_buffer_data = (m_buffer_data << 8) | input;
-		m_buffer_length += 8;
+		if(m_buffer_length < read_length){
+			int input = BaseStream.ReadByte();
+			if(input == -1){ throw new EndOfStreamException(); }
+			m_buffer_data = (m_buffer_data << 8) | input;
+			m_buffer_length += 8;
+		}
 		int output = m_buffer_data >> (m_buffer_length - read_length);
 		m_buffer_data &= (1 << (m_buffer_length - read_length)) - 1;
 		m_buffer_length -= read_length;
@@ -128,7 +132,7 @@ internal class BitReaderBE : BitReader
 		uint temp = 0;
 		for(; read_length > 0; read_length -= 8){
 			int t = Math.Min(read_length, 8);
-			temp |= InternalReadBits(t) << 8;
+			temp = (temp << t) | InternalReadBits(t);
 		}
 		return temp;
 	}
@@ -141,11 +145,10 @@ internal class BitWriterLE : BitWriter
 	public BitWriterLE(Stream output) : base(output) { }
 
 	/// <summary>
-	/// Always pushes 8 more bits, so any pending partial byte is padded out with zero bits and
-	/// written.
+	/// Pads any pending partial byte out with zero bits and writes it.
 	/// </summary>
 	public override void Flush(){
-		WriteBits(8, (uint)m_buffer_data);
+		if(m_buffer_length > 0){ WriteBits(8 - m_buffer_length, 0); }
 		base.Flush();
 	}
 
@@ -169,7 +172,9 @@ internal class BitWriterLE : BitWriter
 			throw new ArgumentOutOfRangeException("read_length < 0 || read_length >= 31");
 		}
 		while(write_length > 0){
-			InternalWriteBits(Math.Min(write_length, 8), write_data);
+			int t = Math.Min(write_length, 8);
+			InternalWriteBits(t, write_data & ((1u << t) - 1));
+			write_data >>= 8;
 			write_length -= 8;
 		}
 	}
@@ -182,10 +187,10 @@ internal class BitWriterBE : BitWriter
 	public BitWriterBE(Stream output) : base(output) { }
 
 	/// <summary>
-	/// Shifts the pending bits to the top of a byte so that the padding zeros fall at the low end.
+	/// Pads any pending bits with zeros at the low end to a whole byte and writes it.
 	/// </summary>
 	public override void Flush(){
-		WriteBits(8, (uint)(m_buffer_data << (8 - m_buffer_length)));
+		if(m_buffer_length > 0){ WriteBits(8 - m_buffer_length, 0); }
 		base.Flush();
 	}
 
@@ -209,7 +214,8 @@ internal class BitWriterBE : BitWriter
 			throw new ArgumentOutOfRangeException("read_length < 0 || read_length >= 31");
 		}
 		while(write_length > 0){
-			InternalWriteBits(Math.Min(write_length, 8), write_data);
+			int t = Math.Min(write_length, 8);
+			InternalWriteBits(t, (write_data >> (write_length - t)) & ((1u << t) - 1));
 			write_length -= 8;
 		}
 	}

@@ -74,12 +74,16 @@ public class PolToolKit{
 		}
 	}
 	/// <summary>
-	/// Returns a DirectoryInfo with an empty path when the product value is missing. If the
-	/// registry key itself is missing, this throws.
+	/// Throws when the registry key is missing, and when the product value is missing too, as a
+	/// DirectoryInfo refuses an empty path.
 	/// </summary>
 	public DirectoryInfo InstallFolder{
 		get{
-			string value = (string)RegistryRoot.OpenSubKey("InstallFolder").GetValue(((int)Product).ToString("d4"), String.Empty);
+			string value;
+			using(RegistryKey root = RegistryRoot)
+			using(RegistryKey key = root.OpenSubKey("InstallFolder")){
+				value = (string)key.GetValue(((int)Product).ToString("d4"), String.Empty);
+			}
 			return new DirectoryInfo(value);
 		}
 	}
@@ -105,7 +109,11 @@ public class PolToolKit{
 	/// </summary>
 	public byte[] InterfaceDecryptKey{
 		get{
-			string reg_val = (string)RegistryRoot.OpenSubKey("Interface").GetValue(((int)Product).ToString("d4"), String.Empty);
+			string reg_val;
+			using(RegistryKey root = RegistryRoot)
+			using(RegistryKey interface_key = root.OpenSubKey("Interface")){
+				reg_val = (string)interface_key.GetValue(((int)Product).ToString("d4"), String.Empty);
+			}
 			if(reg_val == null || reg_val == String.Empty){ return null;}
 			byte[] bytes = Encoding.ASCII.GetBytes(reg_val);
 			byte[] key = new byte[8];

@@ -5,13 +5,13 @@ using System.IO;
 namespace FF11.Comlink {
     class ComlinkString {
         static string ToString(byte[] comlink) {
-            // Sizes the output from the total bit count, e.g. 3 input bytes give (24+7)/5 = 6
+            // Sizes the output from the total bit count, e.g. 3 input bytes give 24/6 = 4
             // character slots.
-            byte[] str = new byte[(comlink.Length*8+7)/5];
+            byte[] str = new byte[comlink.Length*8/6];
             using (BitReaderBE reader = new BitReaderBE(new MemoryStream(comlink))) {
                 try {
                     for (int i = 0; i < str.Length; ++i) {
-                        byte c = (byte)(reader.ReadBits(5));
+                        byte c = (byte)(reader.ReadBits(6));
                         // Code zero ends the text, and so does 63.
                         if (c == 63 || c == 0) break;
                         if (c == 62) c = 32;
@@ -39,7 +39,7 @@ namespace FF11.Comlink {
                         else if (c >= 'a' && c <= 'z') c -= 96;
                         else if (c >= 'A' && c <= 'Z') c -= 38;
                         else if (c == 0) break;
-                        writer.WriteBits(5, c);
+                        writer.WriteBits(6, c);
                     }
                     return comlink;
                 } catch { return new byte[0]; }

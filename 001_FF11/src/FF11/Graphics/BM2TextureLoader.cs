@@ -130,7 +130,7 @@ namespace FF11.Graphics
 			}
 
 			//  テクスチャを作成
-			Texture texture = new Texture( device, width, height, 0, Usage.None, format, Pool.Default );
+			Texture texture = new Texture( device, width, height, 0, Usage.None, format, Pool.Managed );
 
 			try
 			{

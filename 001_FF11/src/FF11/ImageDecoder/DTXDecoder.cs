@@ -28,7 +28,7 @@ class DTXDecoder{
 	/// </summary>
 	protected int CombinePixel(int c0, int c1){ return (c0*2+c1)/3; }
 	protected Color CombineColor(int a0, int r0, int g0, int b0, int a1, int r1, int g1, int b1){
-		return Color.FromArgb(0, CombinePixel(r0, r1), CombinePixel(g0, g1), CombinePixel(b0, b1));
+		return Color.FromArgb(CombinePixel(a0, a1), CombinePixel(r0, r1), CombinePixel(g0, g1), CombinePixel(b0, b1));
 	}
 
 	/// <summary>
@@ -62,12 +62,13 @@ class DTXDecoder{
 		int r1 = (color1  & 0x001F) << 3;
 		int g1 = ((color1 >>  5) & 0x003F) << 2;
 		int b1 = (color1 >> 11) << 3;
-		m_color_table[0] = Color.FromArgb(0, b0, g0, r0);
-		m_color_table[1] = Color.FromArgb(0, b1, g1, r1);
-		// Comparing the raw 16-bit values chooses between two layouts for entries 2 and 3.
+		m_color_table[0] = Color.FromArgb(0xFF, b0, g0, r0);
+		m_color_table[1] = Color.FromArgb(0xFF, b1, g1, r1);
+		// Comparing the raw 16-bit values chooses between two layouts for entries 2 and 3: the
+		// midpoint and a black entry of the given alpha, or the two blends.
 		if(color0 <= color1){
-			m_color_table[2] = CombineColor(alpha, b0, g0, r0, alpha, b1, g1, r1);
-			m_color_table[3] = CombineColor(alpha, b1, g1, r1, alpha, b0, g0, r0);
+			m_color_table[2] = Color.FromArgb(0xFF, (b0+b1)/2, (g0+g1)/2, (r0+r1)/2);
+			m_color_table[3] = Color.FromArgb(alpha, 0, 0, 0);
 		}else{
 			m_color_table[2] = CombineColor(0xFF, b0, g0, r0, 0xFF, b1, g1, r1);
 			m_color_table[3] = CombineColor(0xFF, b1, g1, r1, 0xFF, b0, g0, r0);
@@ -91,19 +92,19 @@ class DTXDecoder{
 		}
 	}
 	/// <summary>
-	/// Each row of four pixels reads one uint of alpha, 4 bits per pixel, shifted left by 4 into
-	/// the high nibble. The ReadUInt32 call covers both the 16-bit row used here and the next one.
+	/// Each row of four pixels reads one ushort of alpha, 4 bits per pixel, shifted left by 4 into
+	/// the high nibble and combined with the given alpha.
 	/// </summary>
 	protected void ReadBlock2(BinaryReader reader, int alpha){
 		ReadColorNonAlpha(reader);
 
 		Color c;
 		for(int i = 0; i < 4; i++){
-			uint alpha_dat = reader.ReadUInt32();
+			uint alpha_dat = reader.ReadUInt16();
 			for(int k = 0; k < 4; k++){
 				c = m_color_table[m_indexes & 0x00000003];
-				alpha |= (((int)alpha_dat & 0x0000000F) << 4);
-				c = Color.FromArgb(alpha, c);
+				int a = alpha | (((int)alpha_dat & 0x0000000F) << 4);
+				c = Color.FromArgb(a, c);
 				m_bmp.SetPixel(m_x + k, m_y + i, c);
 				alpha_dat >>= 4;
 				m_indexes >>= 2;
@@ -151,8 +152,8 @@ class DTXDecoder{
 			Color c;
 			for(int i = 0; i < 4; i++){
 				c = m_color_table[m_indexes & 0x00000003];
-				alpha |= alpha_table[alpha_dat & 0x00000007];
-				c = Color.FromArgb(alpha, c);
+				int a = alpha_table[alpha_dat & 0x00000007];
+				c = Color.FromArgb(a, c);
 				m_bmp.SetPixel(m_x + i, m_y + k, c);
 				alpha_dat >>= 3;
 				m_indexes >>= 2;

@@ -13,11 +13,11 @@ namespace FF11.Resources
 	{
 		private FF11ToolKit m_kit = null;
 
-		private ItemDataList m_items1;
-		private ItemDataList m_items2;
-		private ItemDataList m_armors;
-		private ItemDataList m_weapons;
-		private ItemDataList m_materials;
+		private ItemDataList m_items1 = new ItemDataList();
+		private ItemDataList m_items2 = new ItemDataList();
+		private ItemDataList m_armors = new ItemDataList();
+		private ItemDataList m_weapons = new ItemDataList();
+		private ItemDataList m_materials = new ItemDataList();
 
 		public ItemDataCollection( FF11ToolKit kit )
 		{
@@ -25,8 +25,8 @@ namespace FF11.Resources
 
 			switch ( m_kit.Region )
 			{
-				// Only Japan loads item data; for other regions every list stays null and the
-				// indexer throws on first use.
+				// Only Japan loads item data; for other regions every list stays empty and the
+				// indexer returns null.
 				case RegionID.Japan:
 
 					Console.WriteLine( "loading ItemData Item1" );

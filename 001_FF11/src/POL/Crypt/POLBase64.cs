@@ -51,10 +51,10 @@ namespace POL.Crypt{
   }
  
   /// <summary>
-  /// Buffer size is ceil(bits/6). For example, 2 bytes make 16 bits, which gives (16+7)/6 = 3.
+  /// Buffer size is ceil(bits/6). For example, 2 bytes make 16 bits, which gives (16+5)/6 = 3.
   /// </summary>
   public byte [] TransformFinalBlock (byte [] inputBuffer, int inputOffset, int inputCount) {
-   byte [] output = new byte [(inputCount * 8 + 7) / 6];
+   byte [] output = new byte [(inputCount * 8 + 5) / 6];
  
    TransformBlock (inputBuffer, inputOffset, inputCount, output, 0);
  
@@ -90,7 +90,7 @@ namespace POL.Crypt{
   }
  
   /// <summary>
-  /// Characters that are absent are treated as zero bits. One byte comes out for each started group
+  /// Characters that are absent are treated as zero bits. One byte comes out for each whole group
   /// of 8 input bits.
   /// </summary>
   public int TransformBlock (byte [] inputBuffer, int inputOffset, int inputCount, byte [] outputBuffer, int outputOffset) {
@@ -103,7 +103,7 @@ namespace POL.Crypt{
     concat_data <<= 6;
     if (i < inputCount) concat_data |= m_decode_tab [inputBuffer [inputOffset + i]];
    }
-   for(int j = 0;j < inputCount*6;j += 8){
+   for(int j = 8;j <= inputCount*6;j += 8){
    outputBuffer [outputOffset + output_length] =(byte)(concat_data >> ((OutputBlockSize - output_length - 1) * 8));
     output_length ++;
    }
@@ -112,11 +112,11 @@ namespace POL.Crypt{
   }
 
   /// <summary>
-  /// Buffer size is ceil(chars*6/8). For example, 3 characters make 18 bits, which gives (18+5)/8 =
+  /// Buffer size is floor(chars*6/8). For example, 3 characters make 18 bits, which gives 18/8 =
   /// 2.
   /// </summary>
   public byte [] TransformFinalBlock (byte [] inputBuffer, int inputOffset, int inputCount) {
-   byte [] output = new byte [(inputCount * 6 + 5) / 8];
+   byte [] output = new byte [inputCount * 6 / 8];
  
    TransformBlock (inputBuffer, inputOffset, inputCount, output, 0);
  
