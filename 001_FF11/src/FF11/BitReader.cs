@@ -202,8 +202,8 @@ internal class BitWriterBE : BitWriter
 		m_buffer_data = (m_buffer_data << write_length) | (int)write_data;
 		m_buffer_length += write_length;
 		if(m_buffer_length >= 8){
-			byte input = (byte)(m_buffer_data >> (m_buffer_length - 8));
-			BaseStream.WriteByte(input);
+			byte output = (byte)(m_buffer_data >> (m_buffer_length - 8));
+			BaseStream.WriteByte(output);
 			m_buffer_data &= (1 << (m_buffer_length - 8)) - 1;
 			m_buffer_length -= 8;
 		}

@@ -23,11 +23,11 @@ public class FileSignature
 	/// string exactly.
 	/// </summary>
 	public bool CheckSignature(DirectoryInfo dir){
-		byte[] old_md5 = ComputeMD5(dir);
-		if(old_md5 == null){ return false; }
+		byte[] md5 = ComputeMD5(dir);
+		if(md5 == null){ return false; }
 
-		string new_signature = MD5ToString(old_md5);
-		if(m_signature != new_signature){
+		string signature = MD5ToString(md5);
+		if(m_signature != signature){
 			return false;
 		}
 		return true;

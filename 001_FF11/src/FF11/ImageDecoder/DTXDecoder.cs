@@ -39,16 +39,16 @@ class DTXDecoder{
 		int color0 = reader.ReadUInt16();
 		int color1 = reader.ReadUInt16();
 		uint indexes = reader.ReadUInt32();
-		int r0 = (color0  & 0x001F) << 3;
+		int b0 = (color0  & 0x001F) << 3;
 		int g0 = ((color0 >>  5) & 0x003F) << 2;
-		int b0 = (color0 >> 11) << 3;
-		int r1 = (color1  & 0x001F) << 3;
+		int r0 = (color0 >> 11) << 3;
+		int b1 = (color1  & 0x001F) << 3;
 		int g1 = ((color1 >>  5) & 0x003F) << 2;
-		int b1 = (color1 >> 11) << 3;
-		m_color_table[0] = Color.FromArgb(0, b0, g0, r0);
-		m_color_table[1] = Color.FromArgb(0, b1, g1, r1);
-		m_color_table[2] = CombineColor(0, b0, g0, r0, 0, b1, g1, r1);
-		m_color_table[3] = CombineColor(0, b1, g1, r1, 0, b0, g0, r0);
+		int r1 = (color1 >> 11) << 3;
+		m_color_table[0] = Color.FromArgb(0, r0, g0, b0);
+		m_color_table[1] = Color.FromArgb(0, r1, g1, b1);
+		m_color_table[2] = CombineColor(0, r0, g0, b0, 0, r1, g1, b1);
+		m_color_table[3] = CombineColor(0, r1, g1, b1, 0, r0, g0, b0);
 		m_indexes = indexes;
 	}
 
@@ -56,22 +56,22 @@ class DTXDecoder{
 		int color0 = reader.ReadUInt16();
 		int color1 = reader.ReadUInt16();
 		uint indexes = reader.ReadUInt32();
-		int r0 = (color0  & 0x001F) << 3;
+		int b0 = (color0  & 0x001F) << 3;
 		int g0 = ((color0 >>  5) & 0x003F) << 2;
-		int b0 = (color0 >> 11) << 3;
-		int r1 = (color1  & 0x001F) << 3;
+		int r0 = (color0 >> 11) << 3;
+		int b1 = (color1  & 0x001F) << 3;
 		int g1 = ((color1 >>  5) & 0x003F) << 2;
-		int b1 = (color1 >> 11) << 3;
-		m_color_table[0] = Color.FromArgb(0xFF, b0, g0, r0);
-		m_color_table[1] = Color.FromArgb(0xFF, b1, g1, r1);
+		int r1 = (color1 >> 11) << 3;
+		m_color_table[0] = Color.FromArgb(0xFF, r0, g0, b0);
+		m_color_table[1] = Color.FromArgb(0xFF, r1, g1, b1);
 		// Comparing the raw 16-bit values chooses between two layouts for entries 2 and 3: the
 		// midpoint and a black entry of the given alpha, or the two blends.
 		if(color0 <= color1){
-			m_color_table[2] = Color.FromArgb(0xFF, (b0+b1)/2, (g0+g1)/2, (r0+r1)/2);
+			m_color_table[2] = Color.FromArgb(0xFF, (r0+r1)/2, (g0+g1)/2, (b0+b1)/2);
 			m_color_table[3] = Color.FromArgb(alpha, 0, 0, 0);
 		}else{
-			m_color_table[2] = CombineColor(0xFF, b0, g0, r0, 0xFF, b1, g1, r1);
-			m_color_table[3] = CombineColor(0xFF, b1, g1, r1, 0xFF, b0, g0, r0);
+			m_color_table[2] = CombineColor(0xFF, r0, g0, b0, 0xFF, r1, g1, b1);
+			m_color_table[3] = CombineColor(0xFF, r1, g1, b1, 0xFF, r0, g0, b0);
 		}
 		m_indexes = indexes;
 	}

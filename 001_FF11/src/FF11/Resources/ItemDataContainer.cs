@@ -196,7 +196,7 @@ namespace FF11.Resources
 			m_furniture_3 = reader.ReadInt32();
 		}
 
-		protected void ReadWeaonEx( BinaryReader reader )
+		protected void ReadWeaponEx( BinaryReader reader )
 		{
 			m_weapon_ex0 = reader.ReadByte();
 			m_weapon_ex1 = reader.ReadByte();
@@ -418,7 +418,7 @@ namespace FF11.Resources
 			this.ReadWeapon( reader );
 			this.ReadNameJP( reader );
 			this.ReadDescription( reader, 0xbc );
-			this.ReadWeaonEx( reader );
+			this.ReadWeaponEx( reader );
 			this.ReadEnchant( reader );
 
 			reader.BaseStream.Seek( basepos + 0x200, SeekOrigin.Begin );
