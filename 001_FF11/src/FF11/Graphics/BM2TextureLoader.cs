@@ -173,7 +173,7 @@ namespace FF11.Graphics
 					{
 						// 16, 24 and 32-bit rows are copied as raw bytes, so the file's pixel
 						// layout must match the chosen texture format.
-						int size = width * ( bit_count / 8 );
+						int size = width * byte_count;
 						byte[] bytes = new byte[ size ];
 
 						for ( int h = 0; h < height; h++ )
@@ -206,7 +206,7 @@ namespace FF11.Graphics
 			byte ver = reader.ReadByte();
 
 			int version = ( ver >> 4 ) & 0x7;
-			bool is_compress = ( ver >> 7 & 0x1 ) == 0 ? false : true;
+			bool is_compress = ( ver >> 7 & 0x1 ) != 0;
 
 			return FromBM2Stream( device, input, (BM2Version)version, is_compress );
 		}

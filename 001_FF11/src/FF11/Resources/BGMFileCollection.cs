@@ -47,8 +47,7 @@ public class BgmFileCollection : IFileCollection, IEnumerable<FileSerializer>
 					return new FileSerializer(full_path);
 				}
 			}
-			string url = Path.Combine(m_dir.ToString(), CreateName(id, m_ver));
-			return new FileSerializer(url);
+			return new FileSerializer(Path.Combine(m_dir.ToString(), CreateName(id, m_ver)));
 		}
 	}
 

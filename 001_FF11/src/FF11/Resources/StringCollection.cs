@@ -84,16 +84,16 @@ namespace FF11.Resources
 				 34,
 				 35,
 				 36,
-				 (int)0xd8f3,
+				 0xd8f3,
 
-				 (int)0xd8f1,
-				 (int)0xd8f2,
+				 0xd8f1,
+				 0xd8f2,
 				 40,
-				 (int)0xd8f0,
+				 0xd8f0,
 
-				 (int)0xd8ee,
-				 (int)0xd8ef,
-				 (int)0xd8ef,
+				 0xd8ee,
+				 0xd8ef,
+				 0xd8ef,
 				 28,
 			};
 
@@ -154,16 +154,16 @@ namespace FF11.Resources
 				 52,
 				 53,
 				 54,
-				 (int)0xd96b,
+				 0xd96b,
 
-				 (int)0xd969,
-				 (int)0xd96a,
+				 0xd969,
+				 0xd96a,
 				 58,
-				 (int)0xd8ab,
+				 0xd8ab,
 
-				 (int)0xd966,
-				 (int)0xd8a9,
-				 (int)0xd96d,
+				 0xd966,
+				 0xd8a9,
+				 0xd96d,
 				 46,
 			};
 
@@ -179,27 +179,27 @@ namespace FF11.Resources
 				 66,
 				 65,
 				 69,
-				 (int)0xd9d6,
+				 0xd9d6,
 
-				 (int)0xd9d7,
-				 (int)0xd9d8,
-				 (int)0xd9d9,
-				 (int)0xd9da,
+				 0xd9d7,
+				 0xd9d8,
+				 0xd9d9,
+				 0xd9da,
 
-				 (int)0xd9dd,
-				 (int)0xd9dc,
-				 (int)0xd9db,
-				 (int)0xd9e3,
+				 0xd9dd,
+				 0xd9dc,
+				 0xd9db,
+				 0xd9e3,
 
-				 (int)0xd9e1,
-				 (int)0xd9e2,
-				 (int)0xd9e4,
-				 (int)0xd9e0,
+				 0xd9e1,
+				 0xd9e2,
+				 0xd9e4,
+				 0xd9e0,
 
 				 59,
-				 (int)0xd9df,
-				 (int)0xd9df,
-				 (int)0xd9d5,
+				 0xd9df,
+				 0xd9df,
+				 0xd9d5,
 			};
 
 			// Sized from v0_table_list, so every other list must hold at least as many entries or
@@ -376,7 +376,7 @@ namespace FF11.Resources
 		/// For Japan the short name is the first two characters of the full job name; a job name
 		/// shorter than two characters makes Substring throw.
 		/// </summary>
-		public string GetJobShortName( int num ) { if ( m_region == RegionID.Japan ) { string temp = GetJobName( num ); return temp.Substring( 0, 2 ); } else { return GetJobShortNameAlpha( num ); } }
+		public string GetJobShortName( int num ) { if ( m_region == RegionID.Japan ) { return GetJobName( num ).Substring( 0, 2 ); } else { return GetJobShortNameAlpha( num ); } }
 		public string GetRegionName( int num ) { return GetGameMessage( 20, num ); }
 		public string GetZoneName( int num ) { return GetGameMessage( 22, num ); }
 		public string GetHDDMessage( int num ) { return GetGameMessage( 23, num ); }

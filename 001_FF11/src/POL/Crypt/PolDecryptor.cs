@@ -37,7 +37,7 @@ namespace POL.Crypt
             {
                 // Each key byte is mixed with the previous one, so the order of the swaps above
                 // matters.
-                tmp[i] = (uint)((tmp[i] + (tmp[i - 1] - 0x2C)) ^ ((tmp[i - 1] << 2) ^ 0x45));
+                tmp[i] = (tmp[i] + (tmp[i - 1] - 0x2C)) ^ ((tmp[i - 1] << 2) ^ 0x45);
             }
             {
                 ulong key_val = 0x0000000000000000;
@@ -113,7 +113,7 @@ namespace POL.Crypt
             ulong tmp = 0;
             for (i = 0; i < 8; i++)
             {
-                ulong val = (ulong)outputBuffer[outputOffset + i];
+                ulong val = outputBuffer[outputOffset + i];
                 tmp |= val << (8 * i);
             }
             // These steps undo the encryptor's steps in reverse order: subtract, xor with the
@@ -140,8 +140,7 @@ namespace POL.Crypt
         public byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount)
         {
             // Whole blocks only; any trailing partial block is dropped.
-            byte[] outputBuffer = new byte[0];
-            return outputBuffer;
+            return new byte[0];
         }
 
         int Position

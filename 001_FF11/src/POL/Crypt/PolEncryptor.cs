@@ -38,7 +38,7 @@ namespace POL.Crypt
             {
                 for (int i = 1; i < tmp.Length; i++)
                 {
-                    tmp[i] = (uint)((tmp[i] + (tmp[i - 1] - 0x2C)) ^ ((tmp[i - 1] << 2) ^ 0x45));
+                    tmp[i] = (tmp[i] + (tmp[i - 1] - 0x2C)) ^ ((tmp[i - 1] << 2) ^ 0x45);
                 }
             }
             {
@@ -103,7 +103,7 @@ namespace POL.Crypt
             int i;
             for (i = 0; i < 8; i++)
             {
-                ulong val = (ulong)inputBuffer[inputOffset + i];
+                ulong val = inputBuffer[inputOffset + i];
                 tmp |= val << (8 * i);
             }
             // The checksum is taken over the low bytes of the plaintext halves before the swap.
