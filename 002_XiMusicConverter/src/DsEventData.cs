@@ -69,12 +69,10 @@ namespace XiMusicConverter
 
         public override string ToString()
         {
-            string format = "{0} {1}({2}, {3})";
             // After Dispose the fields are null and this throws, so call it only on a wrapper that
             // has not been disposed.
-            string returnValue = string.Format(format, m_mediaEvent.ToString(), m_eventCode.ToString(),
+            return string.Format("{0} {1}({2}, {3})", m_mediaEvent.ToString(), m_eventCode.ToString(),
                 m_param1.ToString(), m_param2.ToString());
-            return returnValue;
         }
     }
 }

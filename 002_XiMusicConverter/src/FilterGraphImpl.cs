@@ -224,7 +224,7 @@ namespace XiMusicConverter
         {
             // The seek is silently skipped unless both directions are seekable; a seek is not
             // attempted when only one is.
-            if ((CanSeekBackward == true) && (CanSeekForward == true))
+            if (CanSeekBackward && CanSeekForward)
                 CurrentTime = time;
         }
 

@@ -189,15 +189,15 @@ namespace XiMusicConverter
                     {
                         // Only the first compressor whose trimmed name equals "ATRAC3" exactly is
                         // used.
-                        foreach (DsDevice devise in audio_compressors)
+                        foreach (DsDevice device in audio_compressors)
                         {
                             // フィルター名がATRAC3であれば
-                            if (devise.Name.Trim() == "ATRAC3")
+                            if (device.Name.Trim() == "ATRAC3")
                             {
                                 // デコードフィルターを作成
                                 Guid guid_IBaseFilter = typeof(IBaseFilter).GUID;
                                 object new_filter = null;
-                                devise.Mon.BindToObject(null, null, ref guid_IBaseFilter, out new_filter);
+                                device.Mon.BindToObject(null, null, ref guid_IBaseFilter, out new_filter);
                                 decode_filter = (IBaseFilter)new_filter;
 
                                 break;

@@ -9,7 +9,7 @@ namespace XiMusicConverter
     public class MusicPlayer : FilterGraphImpl
     {
         // オーディオ・コントロールインターフェイス
-        private IBasicAudio m_basicAduio;
+        private IBasicAudio m_basicAudio;
 
         // 入力ファイル名
         private string m_inputFilename;
@@ -27,7 +27,7 @@ namespace XiMusicConverter
                 DsError.ThrowExceptionForHR(hr);
 
                 // オーディオ制御コントロールを取得
-                this.m_basicAduio = (IBasicAudio)this;
+                this.m_basicAudio = (IBasicAudio)this;
             }
             catch
             {
@@ -55,13 +55,13 @@ namespace XiMusicConverter
             get
             {
                 int hr, balance;
-                hr = this.m_basicAduio.get_Balance(out balance);
+                hr = this.m_basicAudio.get_Balance(out balance);
                 DsError.ThrowExceptionForHR(hr);
                 return balance;
             }
             set
             {
-                int hr = this.m_basicAduio.put_Balance(value);
+                int hr = this.m_basicAudio.put_Balance(value);
                 DsError.ThrowExceptionForHR(hr);
             }
         }
@@ -74,16 +74,16 @@ namespace XiMusicConverter
             get
             {
                 int hr, volume;
-                hr = this.m_basicAduio.get_Volume(out volume);
+                hr = this.m_basicAudio.get_Volume(out volume);
                 DsError.ThrowExceptionForHR(hr);
                 // The raw value is scaled by 0.01, so -10000 (silence) reads as -100.0 and 0 (full
                 // volume) as 0.0.
-                return (double)volume * 0.01;
+                return volume * 0.01;
             }
             set
             {
                 // The setter undoes the getter's scaling: writing -100.0 sends -10000.
-                int hr = this.m_basicAduio.put_Volume((int)(value * 100));
+                int hr = this.m_basicAudio.put_Volume((int)(value * 100));
                 DsError.ThrowExceptionForHR(hr);
             }
         }

@@ -60,8 +60,8 @@ namespace XiMusicConverter
                     FF11.FileSerializer ff11Bgm = m_installKit.Files.Bgm[ii];
                     if (ff11Bgm.Information.Exists)
                     {
-                        string videoFilename = ff11Bgm.Information.FullName;
-                        string title = Path.GetFileNameWithoutExtension(videoFilename);
+                        string musicFilename = ff11Bgm.Information.FullName;
+                        string title = Path.GetFileNameWithoutExtension(musicFilename);
                         // Find works on the id primary key, so the loop index is the row key.
                         DataRow dataRow = bgmTable.Rows.Find(ii);
                         if (dataRow == null)
@@ -70,12 +70,12 @@ namespace XiMusicConverter
                             dataRow[idColumn] = ii;
                             dataRow[titleColumn] = title;
                             dataRow[kindColumn] = "new";
-                            dataRow[filenameColumn] = videoFilename;
+                            dataRow[filenameColumn] = musicFilename;
                             bgmTable.Rows.Add(dataRow);
                         }
                         else
                         {
-                            dataRow[filenameColumn] = videoFilename;
+                            dataRow[filenameColumn] = musicFilename;
                         }
                     }
                 }
