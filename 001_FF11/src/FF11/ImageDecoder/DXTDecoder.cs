@@ -8,7 +8,7 @@ namespace FF11.ImageDecoder{
 /// <summary>
 /// Decodes DXT-style 4x4 block-compressed texture data into a 32-bit ARGB bitmap.
 /// </summary>
-class DTXDecoder{
+class DXTDecoder{
 	private Bitmap m_bmp;
 	private Color[] m_color_table = new Color[4];
 	private int[] m_alpha_table = new int[8];
@@ -20,8 +20,8 @@ class DTXDecoder{
 	/// Load walks the image in 4x4 steps, so the width and height should be multiples of 4, or
 	/// SetPixel will go past the edge.
 	/// </summary>
-	public DTXDecoder(int width, int height){ m_bmp = new Bitmap(width, height, PixelFormat.Format32bppArgb); }
-	public DTXDecoder(Bitmap bmp){ m_bmp = bmp; }
+	public DXTDecoder(int width, int height){ m_bmp = new Bitmap(width, height, PixelFormat.Format32bppArgb); }
+	public DXTDecoder(Bitmap bmp){ m_bmp = bmp; }
 
 	/// <summary>
 	/// Weights the first colour two to one. For example, c0=90 and c1=30 give (180+30)/3 = 70.
