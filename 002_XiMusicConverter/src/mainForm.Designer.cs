@@ -187,7 +187,7 @@ namespace XiMusicConverter
             this.musicProgressBar.Size = new System.Drawing.Size(100, 16);
             this.musicProgressBar.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
             this.musicProgressBar.Style = System.Windows.Forms.ProgressBarStyle.Continuous;
-            this.musicProgressBar.Click += new System.EventHandler(this.mediaProgressBar_Click);
+            this.musicProgressBar.Click += new System.EventHandler(this.musicProgressBar_Click);
             // 
             // encodeStatusLabel
             // 

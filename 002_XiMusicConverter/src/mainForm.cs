@@ -433,7 +433,7 @@ namespace XiMusicConverter
 
         }
 
-        private void mediaProgressBar_Click(object sender, EventArgs e)
+        private void musicProgressBar_Click(object sender, EventArgs e)
         {
             if (m_player != null)
             {
