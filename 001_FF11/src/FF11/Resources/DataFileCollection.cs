@@ -48,8 +48,7 @@ public class DataFileCollection : IFileCollection, IEnumerable<FileSerializer>
 					return new FileSerializer(Path.Combine(m_dir.ToString(), name));
 				}
 			}
-			string url = Path.Combine(m_dir.ToString(), String.Format("{0}/{1}.DAT", CreateRomName(m_ver), id));
-			return new FileSerializer(url);
+			return new FileSerializer(Path.Combine(m_dir.ToString(), String.Format("{0}/{1}.DAT", CreateRomName(m_ver), id)));
 		}
 	}
 
